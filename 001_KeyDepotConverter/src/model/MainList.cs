@@ -1,0 +1,6 @@
+namespace KeyDepotConverter.model
+{
+    public class MainList
+    {
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using KeyDepotRestInterface.CoreClasses;
+
+namespace KeyDepotRestInterface.CoreClasses
+{
+    /// <summary>
+    /// Klasse für Passwortaktualisierung
+    /// </summary>
+    public class UpdatePassword
+    {
+        /// <summary>
+        /// Erfolg flag
+        /// </summary>
+        public Boolean success { get; set; }
+
+        /// <summary>
+        /// Fehlerobjekt
+        /// </summary>
+        public ErrorEntry error { get; set; }
+
+        /// <summary>
+        /// Liste mit Statusbericht von den Passwörtern
+        /// </summary>
+        public List<StatusUpdatePassword> update_password_status { get; set; }
+
+        /// <summary>
+        /// Muss die Version des KeyDepot erhöht werden
+        /// </summary>
+        public Boolean update_version_safe { get; set; }
+
+        /// <summary>
+        /// KeyDepotinformationen
+        /// </summary>
+        public SafeEntry safe_version { get; set; }
+    }
+}
