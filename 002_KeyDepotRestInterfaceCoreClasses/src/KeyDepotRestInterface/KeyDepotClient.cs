@@ -31,7 +31,7 @@ namespace KeyDepotRestInterface
         /// <summary>
         /// Adresse des Servers
         /// </summary>
-        private String _serverurl = "https://api.keydepot.example/keydepot.api/live/";
+        private String _serverurl = Environment.GetEnvironmentVariable("KEYDEPOT_SERVER_URL") ?? "https://api.keydepot.example/keydepot.api/live/";
 
         /// <summary>
         /// Standard-Constructor
