@@ -78,7 +78,7 @@ namespace KeyDepotServer
                 catch (Exception exception)
                 {
                     status = 400;
-                    answer = new { success = false, error = new ErrorEntry { errormsg = exception.Message, errorcode = 400 } };
+                    answer = new { success = false, error = Error(exception.Message, 400) };
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(_json.Serialize(answer));
                 context.Response.StatusCode = status;
