@@ -136,6 +136,7 @@ namespace KeyDepot.Tests
 
             _server.Stop();
             Assert.False(new KeyDepotClient().ApiCheck().success);
+            Assert.Equal(404, client.DoLogin(0, SecureStringUtil.ToSecureString(Password)).error.errorcode);
         }
     }
 }

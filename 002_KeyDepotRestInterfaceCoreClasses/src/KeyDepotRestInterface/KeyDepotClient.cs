@@ -75,7 +75,7 @@ namespace KeyDepotRestInterface
 
             IRestResponse<CoreClasses.ApiObject> response = _client.Execute<CoreClasses.ApiObject>(request);
 
-            if (response.ResponseStatus == ResponseStatus.Completed)                    //Wenn Response Completed ist
+            if (response.ResponseStatus == ResponseStatus.Completed && response.Data != null)                 //Wenn Response Completed ist
             {
                 return response.Data;
             }
@@ -102,7 +102,7 @@ namespace KeyDepotRestInterface
 
             IRestResponse<CoreClasses.UserSalted> response = _client.Execute<CoreClasses.UserSalted>(request);                   //Request ausfüren und die Ausgabe im Json-Format
 
-            if (response.ResponseStatus == ResponseStatus.Completed)            //Wenn Response Completed ist
+            if (response.ResponseStatus == ResponseStatus.Completed && response.Data != null)            //Wenn Response Completed ist
             {
                 return response.Data;
             }
@@ -175,7 +175,6 @@ namespace KeyDepotRestInterface
                         errorcode = 500
                     };
                     loginObject.success = false;
-                    System.Environment.Exit(0);
                     return loginObject;
 
                 }
@@ -190,7 +189,6 @@ namespace KeyDepotRestInterface
                     errorcode = 401
                 };
                 loginObject.success = false;
-                System.Environment.Exit(0);
                 return loginObject;
 
 
@@ -205,7 +203,6 @@ namespace KeyDepotRestInterface
                     errorcode = 404
                 };
                 loginObject.success = false;
-                System.Environment.Exit(0);
                 return loginObject;
             }
             else                    //Ansonst
@@ -218,7 +215,6 @@ namespace KeyDepotRestInterface
                     errorcode = 500
                 };
                 loginObject.success = false;
-                System.Environment.Exit(0);
                 return loginObject;
             }
 
