@@ -76,6 +76,12 @@ namespace KeyDepotConverter
             if (isCloud)
             {
                 entries = downloadFromCloud(alllines[5]);
+                if (entries == null)
+                {
+                    File.AppendAllText(_logFileName, Environment.NewLine + " Couldn't download-->");
+
+                    return;
+                }
                 processEntries(entries);
             }
             else
@@ -179,7 +185,7 @@ namespace KeyDepotConverter
                 }
                 catch (Exception exception)
                 {
-                    File.AppendAllText(_logFileName, Environment.NewLine + exception.Data);
+                    File.AppendAllText(_logFileName, Environment.NewLine + exception.Message);
                 }
             }
         }
@@ -192,6 +198,11 @@ namespace KeyDepotConverter
             KeyDepotClient newclient = new KeyDepotClient();
             UserSalted theSalt = newclient.GetUserSalted(user.Trim());
 
+            if (theSalt.error != null)
+            {
+                return null;
+            }
+
             var mypw = SecurityUtil.HashItWithHMACSHA256(SecureStringUtil.SecureStringToSting(pw), theSalt.user_information.salt);
             newclient.Username = user;
 
@@ -200,12 +211,11 @@ namespace KeyDepotConverter
 
             newclient.Password = mypw;
 
-            if (theSalt.error != null)
+            var myresponse = newclient.DoLogin(0, pw);
+            if (myresponse.error != null)
             {
                 return null;
             }
-
-            var myresponse = newclient.DoLogin(0, pw);
             var names = convertCloudDataToList(myresponse);
             Console.WriteLine("Got " + names.Count+ " entries");
             

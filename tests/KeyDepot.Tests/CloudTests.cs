@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using KeePassLib.Security;
 using KeyDepot.Utils;
 using KeyDepotConverter;
 using KeyDepotConverter.helpers;
@@ -78,7 +79,11 @@ namespace KeyDepot.Tests
         public void ConvertsCloudAccountToKdbx()
         {
             UpdatedCategoryPasswords uploaded;
-            CreateUserWithEntries("carol", out uploaded);
+            var client = CreateUserWithEntries("carol", out uploaded);
+            client.UpdateCategoryPasswords(new List<CategoryEntry>(), new List<PasswordEntry>
+            {
+                new PasswordEntry { password_id = "Nameless", password_salt = "salt" },
+            });
             var root = ConverterRun.NewFolder();
 
             ConverterRun.Run(root, "1", "", Password, "fromcloud", "new db pw", "carol");
@@ -93,6 +98,24 @@ namespace KeyDepot.Tests
             Assert.Equal(new[] { "Work|Mail" }, entries["Mail"].Tags);
             Assert.Equal("0123456789abcdef", entries["Bank"].Strings.ReadSafe("Password"));
             Assert.Empty(entries["Bank"].Tags);
+            var entryError = Record.Exception(() => new ProtectedString(false, (string)null));
+            Assert.Contains(Environment.NewLine + entryError.Message, File.ReadAllText(ConverterRun.LogFile(root)));
+        }
+
+        [Fact]
+        public void WrongPasswordOrUnknownUserWritesNoDatabase()
+        {
+            UpdatedCategoryPasswords uploaded;
+            CreateUserWithEntries("frank", out uploaded);
+            foreach (var login in new[] { new[] { "frank", "wrong password" }, new[] { "nobody", Password } })
+            {
+                var root = ConverterRun.NewFolder();
+
+                ConverterRun.Run(root, "1", "", login[1], "fromcloud", "new db pw", login[0]);
+
+                Assert.False(File.Exists(Path.Combine(root, "fromcloud.kdbx")));
+                Assert.EndsWith(" Couldn't download-->", File.ReadAllText(ConverterRun.LogFile(root)));
+            }
         }
 
         [Fact]

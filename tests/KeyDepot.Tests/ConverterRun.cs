@@ -24,7 +24,7 @@ namespace KeyDepot.Tests
         {
             File.WriteAllLines(Path.Combine(root, "cred.crypt"), credLines);
             var dataHome = Path.Combine(root, "data");
-            Directory.CreateDirectory(Path.Combine(dataHome, "Obrotia", "keydepot"));
+            Directory.CreateDirectory(Path.GetDirectoryName(LogFile(root)));
 
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "KeyDepotConverter.exe");
             var start = new ProcessStartInfo("mono", "\"" + exe + "\"")
@@ -43,6 +43,11 @@ namespace KeyDepot.Tests
                 process.WaitForExit();
                 return output;
             }
+        }
+
+        public static string LogFile(string root)
+        {
+            return Path.Combine(root, "data", "Obrotia", "keydepot", "converterLog.log");
         }
 
         public static PwDatabase OpenKdbx(string path, string password)
