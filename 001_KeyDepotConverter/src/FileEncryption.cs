@@ -52,20 +52,22 @@ namespace KeyDepotConverter
                 rijndaelManaged.IV = keyGenerator.GetBytes(rijndaelManaged.BlockSize / 8);
                 var transform = rijndaelManaged.CreateDecryptor();
 
-                var fileStreamInput = new FileStream(inputFile, FileMode.Open, FileAccess.Read);
-                var cryptoStream = new CryptoStream(fileStreamInput, transform, CryptoStreamMode.Read);
-                byte[] buffer = new Byte[fileStreamInput.Length];
-                int bytesRead = cryptoStream.Read(buffer, 0, (int) fileStreamInput.Length);
+                using (var fileStreamInput = new FileStream(inputFile, FileMode.Open, FileAccess.Read))
+                using (var cryptoStream = new CryptoStream(fileStreamInput, transform, CryptoStreamMode.Read))
+                {
+                    byte[] buffer = new Byte[fileStreamInput.Length];
+                    int bytesRead = cryptoStream.Read(buffer, 0, (int) fileStreamInput.Length);
 
-                var fileStream = new FileStream(outputFile, FileMode.Create, FileAccess.Write);
-                fileStream.Write(buffer, 0, bytesRead);
-                fileStream.Flush();
+                    var fileStream = new FileStream(outputFile, FileMode.Create, FileAccess.Write);
+                    fileStream.Write(buffer, 0, bytesRead);
+                    fileStream.Flush();
 
-                rijndaelManaged.Clear();
-                cryptoStream.Close();
-                fileStreamInput.Close();
-                fileStream.Close();
-                return true;
+                    rijndaelManaged.Clear();
+                    cryptoStream.Close();
+                    fileStreamInput.Close();
+                    fileStream.Close();
+                    return true;
+                }
             }
             catch (Exception)
             {
