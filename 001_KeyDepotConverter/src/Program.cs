@@ -91,19 +91,19 @@ namespace KeyDepotConverter
                 {
                     _safeFolder = fileInfo.Directory.FullName;
                 }
-                bool x;
+                bool decrypted;
                 try
                 {
-                    x = FileEncryption.DecryptFile(localFile, GetUnCryptedFilename(), _safePassword);
-                    File.AppendAllText(_logFileName, Environment.NewLine + "-->" + x.ToString());
+                    decrypted = FileEncryption.DecryptFile(localFile, GetUnCryptedFilename(), _safePassword);
+                    File.AppendAllText(_logFileName, Environment.NewLine + "-->" + decrypted.ToString());
                 }
                 catch (Exception exception)
                 {
-                    x = false;
-                    File.AppendAllText(_logFileName, Environment.NewLine + "EXCEPTION -->" + x.ToString());
+                    decrypted = false;
+                    File.AppendAllText(_logFileName, Environment.NewLine + "EXCEPTION -->" + decrypted.ToString());
                 }
                 
-                if (File.Exists(GetUnCryptedFilename()) && x)
+                if (File.Exists(GetUnCryptedFilename()) && decrypted)
                 {
                     try
                     {
@@ -216,10 +216,10 @@ namespace KeyDepotConverter
             {
                 return null;
             }
-            var names = convertCloudDataToList(myresponse);
-            Console.WriteLine("Got " + names.Count+ " entries");
+            var entries = convertCloudDataToList(myresponse);
+            Console.WriteLine("Got " + entries.Count+ " entries");
             
-            return names;
+            return entries;
         }
 
         private static ObservableCollection<PasswordEntry> convertCloudDataToList(LoginObject loginObject)
