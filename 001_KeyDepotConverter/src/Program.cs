@@ -140,7 +140,7 @@ namespace KeyDepotConverter
             using (MemoryStream fileStream = new MemoryStream())
             {
                 KdbxFile file = new KdbxFile(pw);
-                file.Save(fileStream, pw.RootGroup, KdbxFormat.Default, new StatusLoggerr());
+                file.Save(fileStream, pw.RootGroup, KdbxFormat.Default, new StatusLogger());
                 var filebytes = fileStream.ToArray();
                 File.WriteAllBytes("../" + newUser + ".kdbx", filebytes);
             }

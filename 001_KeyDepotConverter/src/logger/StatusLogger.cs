@@ -3,7 +3,7 @@ using KeePassLib.Interfaces;
 
 namespace KeyDepotConverter.logger
 {
-    class StatusLoggerr : IStatusLogger
+    class StatusLogger : IStatusLogger
     {
         public void StartLogging(string strOperation, bool bWriteOperationToLog)
         {
