@@ -12,8 +12,8 @@ namespace KeyDepotConverter
         {
             try
             {
-                var keyBytes = Encoding.Unicode.GetBytes(SecureStringUtil.SecureStringToSting(safePassword));
-                Rfc2898DeriveBytes keyGenerator = new Rfc2898DeriveBytes(SecureStringUtil.SecureStringToSting(safePassword), keyBytes);
+                var keyBytes = Encoding.Unicode.GetBytes(SecureStringUtil.SecureStringToString(safePassword));
+                Rfc2898DeriveBytes keyGenerator = new Rfc2898DeriveBytes(SecureStringUtil.SecureStringToString(safePassword), keyBytes);
                 var rijndaelManaged = new RijndaelManaged();
 
                 rijndaelManaged.Key = keyGenerator.GetBytes(rijndaelManaged.KeySize/8);
@@ -44,8 +44,8 @@ namespace KeyDepotConverter
         {
             try
             {
-                var keyBytes = Encoding.Unicode.GetBytes(SecureStringUtil.SecureStringToSting(safePassword));
-                Rfc2898DeriveBytes keyGenerator = new Rfc2898DeriveBytes(SecureStringUtil.SecureStringToSting(safePassword), keyBytes);
+                var keyBytes = Encoding.Unicode.GetBytes(SecureStringUtil.SecureStringToString(safePassword));
+                Rfc2898DeriveBytes keyGenerator = new Rfc2898DeriveBytes(SecureStringUtil.SecureStringToString(safePassword), keyBytes);
                 var rijndaelManaged = new RijndaelManaged();
 
                 rijndaelManaged.Key = keyGenerator.GetBytes(rijndaelManaged.KeySize / 8);

@@ -203,7 +203,7 @@ namespace KeyDepotConverter
                 return null;
             }
 
-            var mypw = SecurityUtil.HashItWithHMACSHA256(SecureStringUtil.SecureStringToSting(pw), theSalt.user_information.salt);
+            var mypw = SecurityUtil.HashItWithHMACSHA256(SecureStringUtil.SecureStringToString(pw), theSalt.user_information.salt);
             newclient.Username = user;
 
             Console.WriteLine("Hash computed");

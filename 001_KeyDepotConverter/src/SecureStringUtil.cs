@@ -19,7 +19,7 @@ namespace KeyDepotConverter
             }
         }
 
-        public static string SecureStringToSting(SecureString value)
+        public static string SecureStringToString(SecureString value)
         {
             IntPtr ptr = Marshal.SecureStringToBSTR(value);
 

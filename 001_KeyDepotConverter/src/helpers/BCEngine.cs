@@ -70,7 +70,7 @@ namespace KeyDepotConverter.helpers
                     ? new PaddedBufferedBlockCipher(_blockCipher)
                     : new PaddedBufferedBlockCipher(_blockCipher, _padding);
 
-                var keyBytes = GetHashSha256(SecureStringUtil.SecureStringToSting(key) + salt);
+                var keyBytes = GetHashSha256(SecureStringUtil.SecureStringToString(key) + salt);
                 var keyParam = new KeyParameter(keyBytes);
                 _cipher.Init(forEncrypt, keyParam);
 
