@@ -85,8 +85,8 @@ namespace KeyDepotConverter.helpers
         public byte[] GetHashSha256(string text)
         {
             var bytes = Encoding.Unicode.GetBytes(text);
-            var hashstring = new SHA256Managed();
-            var hash = hashstring.ComputeHash(bytes);
+            var sha256 = new SHA256Managed();
+            var hash = sha256.ComputeHash(bytes);
             return hash;
         }
 
@@ -94,8 +94,8 @@ namespace KeyDepotConverter.helpers
         public byte[] GetHashSha256Test(string text)
         {
             var bytes = Encoding.Unicode.GetBytes(text);
-            var hashstring = new SHA256Managed();
-            var hash = hashstring.ComputeHash(bytes);
+            var sha256 = new SHA256Managed();
+            var hash = sha256.ComputeHash(bytes);
             return hash;
         }
     }
